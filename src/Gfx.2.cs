@@ -7,6 +7,25 @@ using UnityEngine.Advertisements;
 
 public class Gfx : MonoBehaviour
 {
+    public enum TypeColor
+    {
+        None,
+        Blue,
+        Red
+    }
+
+    /// <summary>
+    /// Cell types as the packs number them.
+    /// </summary>
+    public enum TypeBbl
+    {
+        Void,
+        Obs,
+        Jump,
+        Color,
+        Exit
+    }
+
     public enum StatusGame
     {
         inPause,

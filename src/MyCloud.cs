@@ -41,7 +41,7 @@ public class MyCloud : DataBehaviour {
 			reader.LoadFromByteArray (data, start, size);
 			// A newer remote save is only applied on the playing or home panels; on other panels
 			// it is dropped for this sync.
-			if (myGfx.myCurrentPanel == Gfx.UiPanel.levelPlaying || myGfx.myCurrentPanel == Gfx.UiPanel.startHome) {
+			if (myGfx.myCurrentPanel == Gfx.UiPanel.inGame || myGfx.myCurrentPanel == Gfx.UiPanel.startHome) {
 				Data.Instance.CleanRoom ();
 				Data.Instance.Load (reader);
 			} 
