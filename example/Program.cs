@@ -136,17 +136,22 @@ public static class Program
     }
 
     /// <summary>
-    /// The panel, level, progress, hints and clock; the board a row a line; the other texts; the
+    /// The panels shown, level, progress, hints and clock; the board a row a line; the other texts; the
     /// buttons, in brackets when not interactable.
     /// </summary>
     public static string Screen(Scene scene)
     {
         Data data = scene.data;
         var s = new StringBuilder();
-        s.Append("== " + scene.gfx.myCurrentPanel + " | level " + (data.indexLvl.v + 1) + (data.tuto ? " (tutorial)" : "") +
+        var shown = new List<string>();
+        foreach (GameObject shownPanel in scene.panels)
+            if (shownPanel.activeSelf && shownPanel != scene.gfx.BoardGame) shown.Add(shownPanel.name);
+        s.Append("== " + string.Join(", ", shown) + " | level " + (data.indexLvl.v + 1) + (data.tuto ? " (tutorial)" : "") +
             " | progress " + data.myProgress.val + " | hints " + data.myHintCount.val + " | clock " + scene.gfx.timerText.text + "\n");
         Level level = data.currentLevel;
-        if (level != null && scene.gfx.inGamePanel.activeSelf)
+        Gfx.UiPanel panel = scene.gfx.myCurrentPanel;
+        if (level != null && scene.gfx.BoardGame.activeSelf &&
+            (panel == Gfx.UiPanel.inGame || panel == Gfx.UiPanel.gameOverStuck || panel == Gfx.UiPanel.gameOverTimeUp))
         {
             for (int y = 0; y < level.heigth; y++)
             {
@@ -171,7 +176,9 @@ public static class Program
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
             if (b.transform.parent == scene.board.transform || !scene.OnScreen(b.gameObject)) continue;
-            buttons.Add(b.interactable ? "[" + Label(b.gameObject) + "]" : "(" + Label(b.gameObject) + ")");
+            string label = Label(b.gameObject);
+            if (b.GetComponent<ButtonForSelector>() != null) label += ": " + b.GetComponentsInChildren<Image>()[1].sprite.name;
+            buttons.Add(b.interactable ? "[" + label + "]" : "(" + label + ")");
         }
         s.Append("   " + string.Join(" ", buttons) + "\n");
         return s.ToString();

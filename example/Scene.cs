@@ -21,6 +21,7 @@ public class Scene
     public Data data;
     public GameObject board;
     readonly List<GameObject> menus = new List<GameObject>();
+    public readonly List<GameObject> panels = new List<GameObject>();
 
     GameObject Obj(string name, GameObject parent, bool active = true)
     {
@@ -66,7 +67,9 @@ public class Scene
 
     GameObject Panel(string name)
     {
-        return Obj(name, root, false);
+        GameObject panel = Obj(name, root, false);
+        panels.Add(panel);
+        return panel;
     }
 
     /// <summary>

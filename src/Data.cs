@@ -351,7 +351,13 @@ public class Data : MonoBehaviour
             direction = Direction(from, move);
         }
         Block bubble = currentLevel.tab[from.x, from.y];
-        if (direction == -1 || bubble.type != (int)Gfx.TypeBbl.Color ||
+        int reach = 0;
+        if (direction != -1)
+        {
+            Walk(from.x, from.y, direction, bubble.count, bubble, (cell, fills) => reach += fills ? 1 : 0);
+        }
+        // A bubble that can fill nothing that way stays in place.
+        if (reach == 0 || bubble.type != (int)Gfx.TypeBbl.Color ||
             (!showMeSolution && (ireadSolution || Gfx.Instance.currentStatus != Gfx.StatusGame.inGame)))
         {
             return;
