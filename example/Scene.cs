@@ -392,6 +392,8 @@ public class Scene
 
     public void Destroy()
     {
+        foreach (animPopDepopBubbleBlasst anim in UnityEngine.Object.FindObjectsOfType<animPopDepopBubbleBlasst>())
+            UnityEngine.Object.Destroy(anim.gameObject);
         UnityEngine.Object.Destroy(root);
     }
 }
