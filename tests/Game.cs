@@ -25,7 +25,7 @@ public sealed class Game : IDisposable
         Application.dataPath = AppContext.BaseDirectory;
         if (boards.Length > 0)
         {
-            Application.dataPath = Path.Combine(save, "data");
+            Application.dataPath = Path.Combine(this.save, "data");
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "Levels"));
             File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "strings.txt"), Path.Combine(Application.dataPath, "Resources", "strings.txt"));
             WritePack(Path.Combine(Application.dataPath, "Resources", "Levels", "Pack1.bytes"), boards);
