@@ -136,8 +136,9 @@ public static class Program
     }
 
     /// <summary>
-    /// The panels shown, level, progress, hints and clock; the board a row a line; the other texts; the
-    /// buttons, in brackets when not interactable.
+    /// The panels shown, level, progress, hints and clock; in game the background with night and
+    /// rain, then the board a row a line; the other texts; the buttons, in brackets when not
+    /// interactable.
     /// </summary>
     public static string Screen(Scene scene)
     {
@@ -153,6 +154,9 @@ public static class Program
         if (level != null && scene.gfx.BoardGame.activeSelf &&
             (panel == Gfx.UiPanel.inGame || panel == Gfx.UiPanel.gameOverStuck || panel == Gfx.UiPanel.gameOverTimeUp))
         {
+            Image background = data.night.GetComponent<Image>();
+            s.Append("   " + background.sprite.name + (background.color.r < 1 ? ", night" : "") +
+                (data.night.RainScript.RainIntensity > 0 ? ", rain" : "") + "\n");
             for (int y = 0; y < level.heigth; y++)
             {
                 s.Append("   ");

@@ -491,6 +491,7 @@ public class Data : MonoBehaviour
         {
             return;
         }
+        _stuck = false;
         myProgress.val = Mathf.Max(myProgress.val, indexLvl + 1);
         Gfx.Instance.myCurrentPanel = elapsedTime <= 0 ? Gfx.UiPanel.goodJobTimeUp : Gfx.UiPanel.goodJob;
     }

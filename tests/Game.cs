@@ -63,7 +63,7 @@ public sealed class Game : IDisposable
         Level level = data.currentLevel;
         string[] lines = screen.Split('\n');
         for (int y = 0; y < level.heigth; y++)
-            rows.Append((y > 0 ? " / " : "") + string.Join(" ", lines[1 + y].Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+            rows.Append((y > 0 ? " / " : "") + string.Join(" ", lines[2 + y].Split(' ', StringSplitOptions.RemoveEmptyEntries)));
         return rows.ToString();
     }
 

@@ -27,6 +27,9 @@ public class JobTests
         {
             Assert.StartsWith("== In game | level 1 (tutorial)", g.Do("click Play"));
             Assert.Equal("# # # / n2 . E / # # #", g.Board());
+            Assert.Contains("temple 0, night, rain\n", g.Do());
+            g.data.SelectLvl(6);
+            Assert.Contains("temple 1\n", g.Do("wait 0.1"));
         }
     }
 
@@ -84,6 +87,41 @@ public class JobTests
             Assert.Equal("n2 . E / # # . / E . n2", g.Board());
             g.Do("click Menu", "click Retry");
             Assert.Empty(g.data._lastMove);
+        }
+    }
+
+    [Fact]
+    public void PlayAfterLeavingStuckRestartsAndAfterLeavingWonGoesOn()
+    {
+        using (var g = new Game(progress: 2))
+        {
+            g.Do("click Play", "swipe 2 2 up", "swipe 0 0 right", "click Home", "click Play");
+            Assert.Equal("n2 . E / # # . / E . n2", g.Board());
+        }
+        using (var g = new Game(progress: 6))
+        {
+            g.Do("click Play", "swipe 0 0 down", "wait 30", "click Continue", "swipe 0 1 right", "swipe 3 4 left", "wait 3");
+            Assert.StartsWith("== In game | level 8", g.Do("click Home", "click Play"));
+        }
+    }
+
+    [Fact]
+    public void EveryLevelIsSolvedByItsStoredSolutionThroughToTheEnd()
+    {
+        string[] directions = { "up", "right", "down", "left" };
+        using (var g = new Game())
+        {
+            g.Do("click Play");
+            for (int i = 0; i < 18; i++)
+            {
+                Assert.Equal(i, g.data.indexLvl.v);
+                foreach (Move m in g.data.currentLevel.solution)
+                    g.Do("swipe " + m.x + " " + m.y + " " + directions[m.direction]);
+                Assert.Equal(0, g.data.AllExit);
+                if (g.Do("wait 4").StartsWith("== Good job |") && g.Do("click Next").StartsWith("== Rate?"))
+                    g.Do("click Later");
+            }
+            Assert.StartsWith("== The end", g.Do());
         }
     }
 
