@@ -70,15 +70,19 @@ public static class Program
             case "tap":
             case "swipe":
                 if (w.Length < 3 || scene.data.currentLevel == null) return "usage: tap X Y, swipe X Y up|right|down|left";
-                int x = int.Parse(w[1]), y = int.Parse(w[2]);
+                int x, y;
                 int d = w[0] == "tap" ? -1 : Array.IndexOf(directions, w.Length > 3 ? w[3] : "");
-                if (w[0] == "swipe" && d < 0) return "usage: swipe X Y up|right|down|left";
+                if (!int.TryParse(w[1], out x) || !int.TryParse(w[2], out y) || (w[0] == "swipe" && d < 0))
+                    return "usage: tap X Y, swipe X Y up|right|down|left";
                 int[] dx = { 0, 1, 0, -1 }, dy = { -1, 0, 1, 0 };
                 int tx = d < 0 ? x : x + dx[d], ty = d < 0 ? y : y + dy[d];
                 Tap(Cell(scene, x, y), CellObject(scene, x, y), Cell(scene, tx, ty), CellObject(scene, tx, ty));
                 break;
             case "wait":
-                scene.Frames(float.Parse(w.Length > 1 ? w[1] : "1", CultureInfo.InvariantCulture));
+                float seconds;
+                if (!float.TryParse(w.Length > 1 ? w[1] : "1", NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    return "usage: wait SECONDS";
+                scene.Frames(seconds);
                 return null;
             case "quit":
                 Player.quit = true;

@@ -319,7 +319,15 @@ namespace UnityEngine
                     method = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 messages[key] = method;
             }
-            if (method != null) method.Invoke(this, null);
+            try
+            {
+                if (method != null) method.Invoke(this, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                // As in Unity, an exception in a message method is logged and the frame goes on.
+                Debug.LogError(e.InnerException);
+            }
         }
 
         /// <summary>
@@ -338,9 +346,11 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal float resume;
+        internal int frame;
 
         internal bool Step()
         {
+            frame = Player.frameCount;
             if (!routine.MoveNext()) return false;
             WaitForSeconds w = routine.Current as WaitForSeconds;
             resume = w != null ? Time.time + w.seconds : Time.time;

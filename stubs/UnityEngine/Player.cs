@@ -18,6 +18,7 @@ namespace UnityEngine
         /// Set by Application.Quit; the start ends its loop on it.
         /// </summary>
         public static bool quit;
+        public static int frameCount;
 
         /// <summary>
         /// Queues a press (down) or a release (up) at a screen point on the object under it.
@@ -32,6 +33,7 @@ namespace UnityEngine
         /// </summary>
         public static void Frame(float deltaTime)
         {
+            frameCount++;
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
             foreach (MonoBehaviour m in Live())
@@ -57,7 +59,7 @@ namespace UnityEngine
             foreach (Coroutine c in routines.ToArray())
             {
                 if (!c.owner.live) routines.Remove(c);
-                else if (Time.time >= c.resume - 1e-4f && !c.Step()) routines.Remove(c);
+                else if (frameCount > c.frame && Time.time >= c.resume - 1e-4f && !c.Step()) routines.Remove(c);
             }
         }
 
