@@ -151,7 +151,7 @@ public static class Program
         var shown = new List<string>();
         foreach (GameObject shownPanel in scene.panels)
             if (shownPanel.activeSelf && shownPanel != scene.gfx.BoardGame) shown.Add(shownPanel.name);
-        s.Append("== " + string.Join(", ", shown) + " | level " + (data.indexLvl.v + 1) + (data.tuto ? " (tutorial)" : "") +
+        s.Append("== " + (shown.Count > 0 ? string.Join(", ", shown) : "-") + " | level " + (data.indexLvl.v + 1) + (data.tuto ? " (tutorial)" : "") +
             " | progress " + data.myProgress.val + " | hints " + data.myHintCount.val + " | clock " + scene.gfx.timerText.text + "\n");
         Level level = data.currentLevel;
         Gfx.UiPanel panel = scene.gfx.myCurrentPanel;
