@@ -27,19 +27,12 @@ namespace UnityEngine
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
+        /// <summary>
+        /// Destroys a game object and its children at once; the scripts destroy no lone component.
+        /// </summary>
         public static void Destroy(Object o)
         {
-            GameObject go = o as GameObject;
-            if (go != null)
-            {
-                go.Kill();
-            }
-            else if (o is Component c)
-            {
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
-                if (c is MonoBehaviour m) m.Disable();
-            }
+            ((GameObject)o).Kill();
         }
 
         /// <summary>

@@ -109,10 +109,16 @@ namespace UnityEngine
         {
             for (GameObject go = target; go != null; go = go.transform.parent == null ? null : go.transform.parent.gameObject)
             {
-                T[] handlers = Array.FindAll(go.GetComponentsInChildren<T>(), h => ((Component)(object)h).gameObject == go);
-                if (handlers.Length == 0) continue;
-                foreach (T h in handlers) call(h);
-                return;
+                bool handled = false;
+                foreach (Component c in go.components.ToArray())
+                {
+                    if (c is T h)
+                    {
+                        call(h);
+                        handled = true;
+                    }
+                }
+                if (handled) return;
             }
         }
     }
