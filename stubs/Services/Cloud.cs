@@ -9,7 +9,6 @@ namespace Cloud
 {
     public class DataVersion
     {
-        public long time;
     }
 
     public abstract class DataBehaviour : MonoBehaviour
@@ -27,7 +26,7 @@ namespace Cloud
             if (File.Exists(File_))
             {
                 byte[] data = File.ReadAllBytes(File_);
-                sync(data, 0, data.Length, new DataVersion { time = File.GetLastWriteTimeUtc(File_).Ticks });
+                sync(data, 0, data.Length, new DataVersion());
             }
         }
 

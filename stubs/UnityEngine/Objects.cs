@@ -36,20 +36,19 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Deep copy of a game object (or of a component's object): every child and component is
-        /// copied, and fields of the copies that point into the original point into the copy.
+        /// Deep copy of a game object: every child and component is copied, and fields of the
+        /// copies that point into the original point into the copy.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object
+        public static GameObject Instantiate(GameObject original)
         {
-            GameObject src = original as GameObject ?? ((Component)(Object)original).gameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject copy = Copy(src, null, map);
+            GameObject copy = Copy(original, null, map);
             foreach (Object o in map.Values)
             {
                 if (o is Component c && !(c is Transform)) Remap(c, map);
             }
             if (copy.activeInHierarchy) GameObject.Activate(copy);
-            return original is GameObject ? (T)(Object)copy : (T)map[original];
+            return copy;
         }
 
         static GameObject Copy(GameObject src, Transform parent, Dictionary<Object, Object> map)
@@ -380,7 +379,6 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
-            set { localPosition = _parent == null ? value : value - _parent.position; }
         }
 
         public int childCount { get { return children.Count; } }
