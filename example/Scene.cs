@@ -166,7 +166,8 @@ public class Scene
         background.AddComponent<ScrollingBackG>();
         nightScript night = background.AddComponent<nightScript>();
         night.RainScript = Obj("Rain", background).AddComponent<DigitalRuby.RainMaker.RainScript2D>();
-        night.BackGround = Ss("temple", 4);
+        // One background a pack: the tutorial and up to ten packs the sorting tool writes.
+        night.BackGround = Ss("temple", 11);
 
         gfx.BoardGame = Panel("Board game");
         board = Obj("Board", gfx.BoardGame);

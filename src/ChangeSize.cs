@@ -11,7 +11,7 @@ public class ChangeSize : MonoBehaviour
     /// </summary>
     public void reSize()
     {
-        _recTxt = GetComponentInChildren<Image>();
+        _recTxt = transform.GetChild(0).GetComponent<Image>();
         _myRec = GetComponent<Image>();
 
         _myRec.rectTransform.anchorMin = new Vector2(_recTxt.rectTransform.anchorMin.x + 0.4f, _recTxt.rectTransform.anchorMin.y - 0.25f);

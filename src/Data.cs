@@ -337,7 +337,8 @@ public class Data : MonoBehaviour
     /// <summary>
     /// A swipe names the bubble and the direction, the solution replay too; a help-mode tap names
     /// the cell the selected bubble goes toward. The bubble paints count empty cells, satisfies the
-    /// exits it fills, passes over the rest and is used up.
+    /// exits it fills, passes over the rest (counted for the undo where a cell stays as it is, not
+    /// on an exit it cannot take) and is used up.
     /// </summary>
     public void MakeAMove(Move move, bool showMeSolution = false, int direction = -1, bool swipe = false)
     {
@@ -374,7 +375,7 @@ public class Data : MonoBehaviour
         {
             if (!fills)
             {
-                cell.multiPaint++;
+                cell.multiPaint += cell.type == (int)Gfx.TypeBbl.Exit && !cell.type4Color ? 0 : 1;
                 gfx.animblock(cell.ObjImageSprite, false, false, images, dirs, fulls);
             }
             else if (cell.type == (int)Gfx.TypeBbl.Exit)
@@ -572,8 +573,9 @@ public class Data : MonoBehaviour
 
     public void Load(ByteStreamReader reader)
     {
-        myProgress.val = reader.ReadInt();
+        int progress = reader.ReadInt();
         myHintCount.val = reader.ReadInt();
+        myProgress.val = progress;
         indexLvl.v = Mathf.Min(myProgress.val, Engine.totalLevel - 1);
         Gfx.Instance.hintAlreadyUse = false;
         LoadLevel();

@@ -739,7 +739,7 @@ public class Gfx : MonoBehaviour
                     // level.
                     _game.indexLvl.v++;
 
-                    _game.myProgress.val = Mathf.Max(_game.myProgress.val, (int)_game.indexLvl + 1);
+                    _game.myProgress.val = Mathf.Max(_game.myProgress.val, (int)_game.indexLvl);
 
                     _game.NextLvl();
 

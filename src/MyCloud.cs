@@ -34,7 +34,7 @@ public class MyCloud : DataBehaviour {
 		int lvlFinish = reader.ReadInt();
 
 
-		if (lvlFinish > game.indexLvl) {
+		if (lvlFinish > game.myProgress.val) {
 			// A fresh reader is made so Load starts at the beginning of the block, including that
 			// first int.
 			reader = new ByteStreamReader ();

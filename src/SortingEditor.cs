@@ -425,8 +425,9 @@ public class SortingEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ten writers of 100 levels each. Each starts with a short of total count / 10, then per level
-    /// the size, cells (type, color, count) and solution. Packs are numbered from 2.
+    /// Ten writers of 100 levels each. Each starts with a short of the levels written into it (100,
+    /// fewer in a last partial pack), then per level the size, cells (type, color, count) and
+    /// solution. Packs are numbered from 2.
     /// </summary>
     void createNewPack() {
         int lvlOnPack = 99;
@@ -444,7 +445,7 @@ public class SortingEditor : MonoBehaviour {
         ByteStreamWriter _byte9 = new ByteStreamWriter();
         _byteTab.Add(_byte0);_byteTab.Add(_byte1);_byteTab.Add(_byte2);_byteTab.Add(_byte3);_byteTab.Add(_byte4);
         _byteTab.Add(_byte5);_byteTab.Add(_byte6);_byteTab.Add(_byte7);_byteTab.Add(_byte8);_byteTab.Add(_byte9);
-        _byteTab[indexOfTabByte].WriteShort((short)(_finalList.Count / 10));
+        _byteTab[indexOfTabByte].WriteShort((short)Math.Min(100, _finalList.Count - (lvlOnPack - 99)));
         Debug.Log("_tabLevel.Count : " + _finalList.Count);
         // inverse largeur / hauteur
         for(int i = 0; i < _finalList.Count ; i ++) {
@@ -496,7 +497,7 @@ public class SortingEditor : MonoBehaviour {
                 }
                 lvlOnPack += 100;
                 indexOfTabByte++;
-                _byteTab[indexOfTabByte].WriteShort((short)(_finalList.Count/10));
+                _byteTab[indexOfTabByte].WriteShort((short)Math.Min(100, _finalList.Count - (lvlOnPack - 99)));
             }
         }
     }

@@ -140,7 +140,7 @@ public class JobTests
             g.Do("wait 30", "click Continue", "swipe 0 1 right", "swipe 3 4 left", "wait 3");
             Assert.StartsWith("== Good job, time up", g.Do());
             g.Do("click Skip level");
-            Assert.StartsWith("== In game | level 8 | progress 8", g.Do());
+            Assert.StartsWith("== In game | level 8 | progress 7", g.Do());
         }
     }
 
@@ -203,7 +203,7 @@ public class JobTests
     }
 
     [Fact]
-    public void TheSoundButtonFlipsThePreference()
+    public void TheSoundButtonSilencesTheGameAndTurnsItBackOn()
     {
         using (var g = new Game())
         {
@@ -211,6 +211,11 @@ public class JobTests
             Assert.False(g.gfx.GfxSound.val);
             Assert.Equal(0f, g.gfx.SoundVolume.val);
             Assert.Contains("analytics: Settings/SoundOff", g.output);
+            int heard = g.output.Length;
+            g.Do("click Home", "click Menu", "click Play");
+            Assert.DoesNotContain("sound", g.output.Substring(heard));
+            g.Do("click Menu", "click Sound", "click Home");
+            Assert.Contains("sound: leaves in", g.output.Substring(heard));
         }
     }
 
@@ -254,16 +259,29 @@ public class JobTests
         {
             Assert.Equal(1, g.data.indexLvl.v);
             Assert.Equal(1, g.data.myHintCount.val);
-            var w = new ByteStreamWriter();
-            w.WriteInt(10);
-            w.WriteInt(5);
-            w.SaveToFile(Path.Combine(save, "cloud.bin"));
+            Copy(save, 10, 5);
         }
         using (var g = new Game(save: save))
         {
             Assert.Equal(10, g.data.indexLvl.v);
             Assert.StartsWith("== In game | level 11 | progress 10 | hints 5", g.Do("click Play"));
+            var stored = new ByteStreamReader(File.ReadAllBytes(Path.Combine(save, "cloud.bin")));
+            Assert.Equal(new[] { 10, 5 }, new[] { stored.ReadInt(), stored.ReadInt() });
         }
+        // A copy as far as the local progress, all levels solved, is not applied.
+        Copy(save, 18, 3);
+        using (var g = new Game(progress: 18, save: save))
+        {
+            Assert.StartsWith("== Home | level 18 | progress 18 | hints 5", g.Do());
+        }
+    }
+
+    static void Copy(string save, int progress, int hints)
+    {
+        var w = new ByteStreamWriter();
+        w.WriteInt(progress);
+        w.WriteInt(hints);
+        w.SaveToFile(Path.Combine(save, "cloud.bin"));
     }
 
     [Fact]

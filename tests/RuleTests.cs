@@ -62,6 +62,13 @@ public class RuleTests
             Assert.Equal("n3 . . E / . n2 . . / n1 . . n3", Rows(g, "n3 . . E / . n2 . . / n1 . . n3"));
             Assert.Equal(2, g.data.AllExit);
         }
+        // b3 passes over the exit it cannot take; undoing the move that then reached it frees it.
+        using (Game g = On("n2 . Eb . b3 n1"))
+        {
+            g.Do("click Play", "swipe 4 0 left", "swipe 0 0 right", "click Undo");
+            Assert.Equal("n2 = Eb = = n1", Rows(g, "n2 = Eb = = n1"));
+            Assert.Equal(2, g.data.AllExit);
+        }
     }
 
     [Fact]
@@ -164,6 +171,23 @@ public class RuleTests
     }
 
     [Fact]
+    public void ResizingSetsTheImageFromItsChildsAnchorsEachTime()
+    {
+        var go = new GameObject("panel", typeof(Image), typeof(ChangeSize));
+        var child = new GameObject("text", typeof(Image));
+        child.transform.SetParent(go.transform);
+        child.GetComponent<Image>().rectTransform.anchorMin = new Vector2(0, 0.3f);
+        child.GetComponent<Image>().rectTransform.anchorMax = new Vector2(1, 0.7f);
+        for (int i = 0; i < 2; i++)
+        {
+            go.GetComponent<ChangeSize>().reSize();
+            RectTransform rect = go.GetComponent<Image>().rectTransform;
+            Assert.Equal(new[] { 0.4f, 0.05f, 0.6f, 0.95f }, new[] { rect.anchorMin.x, rect.anchorMin.y, rect.anchorMax.x, rect.anchorMax.y }, (a, b) => Math.Abs(a - b) < 1e-5f);
+        }
+        UnityEngine.Object.Destroy(go);
+    }
+
+    [Fact]
     public void TheSortingToolReplaysTheLevelsAndWritesPacks()
     {
         string dir = Path.Combine(Path.GetTempPath(), "sort-test-" + Guid.NewGuid().ToString("N"));
@@ -195,7 +219,7 @@ public class RuleTests
         Console.SetOut(stdout);
         Assert.Contains("_tabLevel => 520", output.ToString());
         var pack = new ByteStreamReader(File.ReadAllBytes(Path.Combine(dir, "Pack2.Bytes")));
-        Assert.Equal(50, pack.ReadShort());
+        Assert.Equal(100, pack.ReadShort());
         Assert.Equal(2, pack.ReadShort());
         Assert.Equal(7, pack.ReadShort());
         Assert.True(File.Exists(Path.Combine(dir, "Pack6.Bytes")));

@@ -1,5 +1,5 @@
 // Stand-in for the outside sound manager: there is no audio device, so it keeps which loops play
-// and prints what it plays.
+// and prints what it plays, at the volume of the game's SoundVolume preference: at 0 it prints none.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -33,15 +33,19 @@ public class SoundEventManager
         Play(findcfg(clip), delay);
     }
 
+    static bool Heard { get { return PlayerPrefs.GetFloat("SoundVolume", 1f) > 0; } }
+
     public void Play(AudioClipConfig cfg, float delay)
     {
-        Debug.Log("sound: " + cfg.clip.name);
+        if (Heard)
+            Debug.Log("sound: " + cfg.clip.name);
     }
 
     public void PlayLoop(AudioClipConfig cfg, float delay, float fade)
     {
         cfg.isPlaying = true;
-        Debug.Log("sound loop: " + cfg.clip.name);
+        if (Heard)
+            Debug.Log("sound loop: " + cfg.clip.name);
     }
 
     public void StopLoop(AudioClipConfig cfg, float fade)
