@@ -293,8 +293,8 @@ public class Data : MonoBehaviour
     }
 
     /// <summary>
-    /// Hides the road images; all also forgets the bubble selected on every cell, and sound plays
-    /// the remove sound when roads were shown.
+    /// Hides the road images and forgets the bubble they belong to; all also forgets the bubble
+    /// selected on every cell, and sound plays the remove sound when roads were shown.
     /// </summary>
     public void HideMovePossibilities(bool all = true, bool sound = true)
     {
@@ -306,6 +306,10 @@ public class Data : MonoBehaviour
         {
             cell.roadImage.SetActive(false);
             cell.modeHelp = false;
+            if (cell.lastClicked != null)
+            {
+                cell.lastClicked.lastClicked = null;
+            }
             cell.lastClicked = null;
         }
         _roads.Clear();

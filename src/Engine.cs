@@ -174,8 +174,8 @@ public sealed class Engine
         /// </summary>
         GamePack LoadPack(int pIndex, string pAsset)
         {
-            // The asset path uses a backslash separator, which ByteStreamReader must accept.
-            string vName = "Levels" + "\\" + pAsset;
+            // Resource paths take forward slashes only.
+            string vName = "Levels" + "/" + pAsset;
             ByteStreamReader vStream = new ByteStreamReader(vName);
             if (!vStream.ok) return null;
             GamePack vPack = new GamePack(vStream);

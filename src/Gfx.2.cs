@@ -662,10 +662,11 @@ public class Gfx : MonoBehaviour
     {
         var animBuble = new GameObject();
         animPopDepopBubbleBlasst animBub = animBuble.AddComponent<animPopDepopBubbleBlasst>();
-        // Reverse works in place on the caller's list, so the blocks play back in reverse order.
-        // dirAnim and fullAnim keep their order, so each entry in them now pairs with a different
-        // block.
+        // Reverse works in place on the caller's lists, so the blocks play back in reverse order,
+        // each with its own direction and fullness.
         blockAnim.Reverse();
+        dirAnim.Reverse();
+        fullAnim.Reverse();
         animBub.Init(blockAnim, dirAnim, fullAnim);
 
         if (currentStatus == StatusGame.inGame)
@@ -722,8 +723,26 @@ public class Gfx : MonoBehaviour
                     _game.GiveMeTheSolution();
                     checkHint(4);
                 }
+                else
+                {
+                    NoHintGiven();
+                }
             });
         }
+        else
+        {
+            NoHintGiven();
+        }
+    }
+
+    /// <summary>
+    /// The hint press gave no solution: the hint button and the game are back as before it.
+    /// </summary>
+    void NoHintGiven()
+    {
+        UnLockHint();
+        _oneShopHint = true;
+        currentStatus = StatusGame.inGame;
     }
 
     public void NextLvlByVideo()
@@ -1075,8 +1094,8 @@ public class Gfx : MonoBehaviour
                 }
                 break;
             case UiButton.packSelector:
-                myCurrentPanel = UiPanel.packSelector;
                 checkLevelSelector();
+                myCurrentPanel = UiPanel.packSelector;
                 break;
             case UiButton.levelSelector:
                 _game.CleanRoom();

@@ -25,6 +25,13 @@ public class PlayServicesState : MonoBehaviour {
 		checkState();
 	}
 
+	// The events outlive this object: a later sign-in must not reach it.
+	void OnDestroy () {
+		CollectionEventManager.eventGameServices_onSignInSucceeded -= checkState;
+		CollectionEventManager.eventGameServices_onSignInCanceled -= checkState;
+		CollectionEventManager.eventGameServices_onSignInFailed -= checkState;
+	}
+
 	private void checkState() {
 		bool signedIn = GameServices.isSignedIn();
 		foreach(GameObject go in signedInGo) {

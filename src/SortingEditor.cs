@@ -553,12 +553,13 @@ public class SortingEditor : MonoBehaviour {
                         f++;
                     }
                     else if (myCase.type == 4) {
-                        myCase.multiPaint--;
-                        if (((myCase.color == 0) || (myCase.color == a.color)) && myCase.type4Color && myCase.multiPaint==0) {
+                        if (((myCase.color == 0) || (myCase.color == a.color + 1)) && myCase.type4Color && myCase.multiPaint==0) {
                             AllExit++;
                             i++;
                             myCase.type4Color = false;
                         }
+                        else
+                            myCase.multiPaint--;
                     }
                     else if(myCase.type==1/*Wall*/ || myCase.type==0/*Vide*/) {
                         k++;
@@ -595,9 +596,9 @@ public class SortingEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Paints along the move's direction until a.count cells are used or the board edge is reached.
-    /// saveMove runs once per cell visited, so one move leaves several undo entries. mendNode
-    /// counts overlaps only on the last solution move, compared by reference.
+    /// Paints along the move's direction until a.count cells are used or the board edge is reached,
+    /// and leaves one undo entry for the move. mendNode counts overlaps only on the last solution
+    /// move, compared by reference.
     /// </summary>
     void SimulMove(Move m, Level _currentLevel, List<Level> _tabLevelNoSureSave) {
         Block a = _currentLevel.tab[m.x, m.y];
@@ -620,9 +621,9 @@ public class SortingEditor : MonoBehaviour {
             else
                 break;
 
-            saveMove(m.x, m.y, m.direction);
             k++;
         }
+        saveMove(m.x, m.y, m.direction);
     }
 
     bool in_board(int index_x, int index_y, Level _currentLevel)

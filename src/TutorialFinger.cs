@@ -32,9 +32,9 @@ public class TutorialFinger : MonoBehaviour {
         // when the path leaves the board.
         int type = game.currentLevel.tab[game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].x, game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].y].type;
         if(type == 2 || type == 3) {
-            // Only x gets count + 1; y still uses count.
-            int newX= game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].x;
-            int newY = game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].y;
+            // A painted cell or a bubble there is passed over: the move ends one cell further.
+            int newX= game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + ((c.count + 1) * _dy[x.direction])].x;
+            int newY = game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + ((c.count + 1) * _dy[x.direction])].y;
             NewPos(newX, newY, game.currentLevel.width, game.currentLevel.heigth);
         } else
             NewPos(game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].x,

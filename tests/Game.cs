@@ -8,8 +8,8 @@ using Xunit;
 
 /// <summary>
 /// The start's scene on a fresh save folder, driven by the start's own commands. A board given as
-/// rows of cells (". # = n2 b3 E Eb Er", see Program's symbols) becomes the first pack instead of
-/// the shipped ones.
+/// rows of cells (". # = n2 b3 E Eb Er", see Program's symbols), with their solutions if given,
+/// becomes the first pack instead of the shipped ones.
 /// </summary>
 public sealed class Game : IDisposable
 {
@@ -18,7 +18,7 @@ public sealed class Game : IDisposable
     readonly StringWriter console = new StringWriter();
     readonly TextWriter stdout = Console.Out;
 
-    public Game(int progress = 0, bool video = true, bool amazon = false, bool signIn = true, string save = null, params string[][] boards)
+    public Game(int progress = 0, bool video = true, bool amazon = false, bool signIn = true, string save = null, Move[][] solutions = null, params string[][] boards)
     {
         this.save = save ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Application.persistentDataPath = this.save;
@@ -28,7 +28,7 @@ public sealed class Game : IDisposable
             Application.dataPath = Path.Combine(this.save, "data");
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "Levels"));
             File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources", "strings.txt"), Path.Combine(Application.dataPath, "Resources", "strings.txt"));
-            WritePack(Path.Combine(Application.dataPath, "Resources", "Levels", "Pack1.bytes"), boards);
+            WritePack(Path.Combine(Application.dataPath, "Resources", "Levels", "Pack1.bytes"), boards, solutions);
         }
         if (progress > 0) PlayerPrefs.SetInt("myProgress", progress);
         VideoReward.ready = video;

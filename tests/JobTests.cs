@@ -42,6 +42,9 @@ public class JobTests
             Assert.Equal("n2 o o / # # . / E . n2", g.Board());
             g.Do("tap 0 0");
             Assert.Equal("n2 . E / # # . / E . n2", g.Board());
+            // A tap elsewhere hides them; the bubble tapped again shows them again.
+            g.Do("tap 0 0", "tap 1 2", "tap 0 0");
+            Assert.Equal("n2 o o / # # . / E . n2", g.Board());
         }
     }
 
@@ -172,6 +175,17 @@ public class JobTests
             Assert.Contains("(Hint)", g.Do("click Play"));
             Assert.True(g.gfx.hintCountInGameBtn.GetComponent<DisableButtonOnNoVideo>().iconVideo.activeSelf);
         }
+        // A skipped video gives no hint: the hint and the board stay usable.
+        using (var g = new Game(progress: 6))
+        {
+            g.data.myHintCount.val = 0;
+            VideoReward.result = UnityEngine.Advertisements.ShowResult.Skipped;
+            string screen = g.Do("click Play", "click Hint");
+            VideoReward.result = UnityEngine.Advertisements.ShowResult.Finished;
+            Assert.Contains("[Hint]", screen);
+            g.Do("swipe 0 0 down");
+            Assert.Single(g.data._lastMove);
+        }
     }
 
     [Fact]
@@ -184,6 +198,12 @@ public class JobTests
             Assert.Contains("finger at 2 2", g.Do("tap 2 0"));
             Assert.Contains("finger at 0 2", g.Do("tap 2 2"));
             Assert.StartsWith("== Good job", g.Do("tap 0 2", "wait 3"));
+        }
+        // Down over a bubble, the move ends a cell further.
+        var down = new[] { new[] { new Move { x = 0, y = 0, direction = 2 } } };
+        using (var g = new Game(solutions: down, boards: new[] { new[] { "n1", "n1", "E" } }))
+        {
+            Assert.Contains("finger at 0 2", g.Do("click Play", "tap 0 0"));
         }
     }
 
@@ -316,6 +336,9 @@ public class JobTests
             string screen = g.Do("click Sign in");
             Assert.Contains("Signed in", screen);
             Assert.DoesNotContain("[Sign in]", screen);
+            // A new run's sign-in reaches its own scene alone.
+            using (Game again = g.Restart())
+                Assert.Single(AndroidPlugin.CollectionEventManager.eventGameServices_onSignInSucceeded.GetInvocationList());
         }
     }
 

@@ -108,8 +108,8 @@ public class RuleTests
         Assert.Equal(4, r.ReadColor().a);
         Assert.Equal(w.Size, r.Position);
         Application.dataPath = AppContext.BaseDirectory;
-        Assert.True(new ByteStreamReader("Levels\\Pack1").ok);
-        Assert.False(new ByteStreamReader("Levels\\Pack9").ok);
+        Assert.True(new ByteStreamReader("Levels/Pack1").ok);
+        Assert.False(new ByteStreamReader("Levels/Pack9").ok);
     }
 
     [Theory]

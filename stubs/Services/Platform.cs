@@ -70,12 +70,14 @@ public class VideoReward
 {
     public static readonly VideoReward Instance = new VideoReward();
     public static bool ready = true;
+    // The start always watches the video; a test may skip it.
+    public static ShowResult result = ShowResult.Finished;
 
     public bool IsReady() { return ready; }
 
     public void Show(Action<ShowResult> done)
     {
-        Debug.Log("video: watched");
-        done(ShowResult.Finished);
+        Debug.Log("video: " + (result == ShowResult.Finished ? "watched" : result.ToString()));
+        done(result);
     }
 }

@@ -28,7 +28,8 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
 
         /// <summary>
-        /// Destroys a game object and its children at once; the scripts destroy no lone component.
+        /// Destroys a game object and its children at once, with OnDestroy on the behaviours that
+        /// woke; the scripts destroy no lone component.
         /// </summary>
         public static void Destroy(Object o)
         {
@@ -198,6 +199,8 @@ namespace UnityEngine
         {
             if (destroyed) return;
             Deactivate(this);
+            foreach (Component c in components.ToArray())
+                if (c is MonoBehaviour m && m.awoken) m.Send("OnDestroy");
             destroyed = true;
             transform.Attach(null);
             all.Remove(this);

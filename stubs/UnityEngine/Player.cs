@@ -163,11 +163,12 @@ namespace UnityEngine
     public static class Resources
     {
         /// <summary>
-        /// The file Resources/path under Application.dataPath, with any extension.
+        /// The file Resources/path under Application.dataPath, with any extension; as in Unity, the
+        /// path takes forward slashes only.
         /// </summary>
         public static T Load<T>(string path) where T : Object
         {
-            string file = Path.Combine(Application.dataPath, "Resources", path.Replace('\\', '/'));
+            string file = Path.Combine(Application.dataPath, "Resources", path);
             string dir = Path.GetDirectoryName(file);
             if (!Directory.Exists(dir)) return null;
             string[] found = Directory.GetFiles(dir, Path.GetFileName(file) + ".*");
