@@ -22,7 +22,7 @@ public class Data : MonoBehaviour
         }
     }
 
-    private const float _addedTime = 30f;
+    public const float AddedTime = 30f;
 
     private static Data _Instance;
     public static Data Instance
@@ -135,7 +135,7 @@ public class Data : MonoBehaviour
 
     public void GiveMeTime()
     {
-        elapsedTime += _addedTime;
+        elapsedTime += AddedTime;
         _stuck = false;
     }
 

@@ -153,7 +153,7 @@ public class Gfx : MonoBehaviour
     private RectTransform _hiddenMenu;
 
     private int _animeSpeed = 500;
-    private float _animeSpeed2 = 30;
+    private float _animeSpeedUndo = 30;
 
     [Header("PlayerPreference")]
     public PlayerPreferenceBool GfxSound = null;
@@ -170,7 +170,7 @@ public class Gfx : MonoBehaviour
     public Image BarTime;
 
     private Color _green = new Color32(125, 255, 120, 255);
-    private Color _red2 = new Color32(255, 120, 120, 255);
+    private Color _red = new Color32(255, 120, 120, 255);
 
     private Image _hintCountInGameImg;
     private Image _hintCountInStuckImg;
@@ -207,8 +207,8 @@ public class Gfx : MonoBehaviour
     private bool _big;
 
 
-    private bool _oneShopHint = false;
-    private bool _playOneShopSound = false;
+    private bool _oneShotHint = false;
+    private bool _playOneShotSound = false;
     private bool _hintAlreadyUse = false;
 
     IEnumerator coroutine;
@@ -259,11 +259,11 @@ public class Gfx : MonoBehaviour
         // flips it when each run ends.
         _showHiddenMenu = true;
         animUndo = false;
-        _oneShopHint = true;
+        _oneShotHint = true;
         StopAnimUndo();
         _big = true;
 
-        GiveMeSecond.text = TextManager.translate["res_add_Time"].Replace("%1$d", 30.ToString());
+        GiveMeSecond.text = TextManager.translate["res_add_Time"].Replace("%1$d", Data.AddedTime.ToString());
 
         // This threshold matches ShareOrRate, which only shows this button once the counter
         // reaches 3.
@@ -356,8 +356,8 @@ public class Gfx : MonoBehaviour
     {
         if (_big)
         {
-            undo.offsetMin = Vector2.MoveTowards(undo.offsetMin, new Vector2(10f, 10f), _animeSpeed2 * Time.deltaTime);
-            undo.offsetMax = Vector2.MoveTowards(undo.offsetMax, new Vector2(-10f, -10f), _animeSpeed2 * Time.deltaTime);
+            undo.offsetMin = Vector2.MoveTowards(undo.offsetMin, new Vector2(10f, 10f), _animeSpeedUndo * Time.deltaTime);
+            undo.offsetMax = Vector2.MoveTowards(undo.offsetMax, new Vector2(-10f, -10f), _animeSpeedUndo * Time.deltaTime);
 
             // Compare with a margin instead of testing for exactly 10, so the direction still
             // flips when the float stops just short of the target.
@@ -368,8 +368,8 @@ public class Gfx : MonoBehaviour
         }
         else
         {
-            undo.offsetMin = Vector2.MoveTowards(undo.offsetMin, new Vector2(0f, 0f), _animeSpeed2 * Time.deltaTime);
-            undo.offsetMax = Vector2.MoveTowards(undo.offsetMax, new Vector2(0f, 0f), _animeSpeed2 * Time.deltaTime);
+            undo.offsetMin = Vector2.MoveTowards(undo.offsetMin, new Vector2(0f, 0f), _animeSpeedUndo * Time.deltaTime);
+            undo.offsetMax = Vector2.MoveTowards(undo.offsetMax, new Vector2(0f, 0f), _animeSpeedUndo * Time.deltaTime);
 
             if (undo.offsetMin.x < 0.1f)
             {
@@ -398,10 +398,10 @@ public class Gfx : MonoBehaviour
         {
             // Plays the open or close sound once per run. The flag is cleared when the movement
             // finishes.
-            if (!_playOneShopSound)
+            if (!_playOneShotSound)
             {
                 SoundEventManager.I.Play(cfg_windowOpenSound, 0.0f);
-                _playOneShopSound = true;
+                _playOneShotSound = true;
             }
 
             // hiddenMenu[0] belongs to the home screen and any other rect to the in-game screen,
@@ -420,17 +420,17 @@ public class Gfx : MonoBehaviour
 
             if (_hiddenMenu.offsetMin.y > 99f)
             {
-                _playOneShopSound = false;
+                _playOneShotSound = false;
                 _showHiddenMenu = false;
                 _animHiddenMenu = false;
             }
         }
         else
         {
-            if (!_playOneShopSound)
+            if (!_playOneShotSound)
             {
                 SoundEventManager.I.Play(cfg_windowCloseSound, 0.0f);
-                _playOneShopSound = true;
+                _playOneShotSound = true;
             }
 
             if (_hiddenMenu != hiddenMenu[0])
@@ -446,7 +446,7 @@ public class Gfx : MonoBehaviour
 
             if (_hiddenMenu.offsetMin.y < 0.1)
             {
-                _playOneShopSound = false;
+                _playOneShotSound = false;
                 _showHiddenMenu = true;
                 _animHiddenMenu = false;
             }
@@ -469,7 +469,7 @@ public class Gfx : MonoBehaviour
         // fill as it was.
         if (_game.learnSolution || _game.ireadSolution || _game.elapsedTime <= 0.01f)
         {
-            timerText.text = "0" + ":" + "00";
+            timerText.text = "0:00";
         }
         else
         {
@@ -484,7 +484,7 @@ public class Gfx : MonoBehaviour
 
         // Green from 11 seconds left upward and fully red at 10 or below. At 10.5 the colour is
         // halfway between.
-        BarTime.color = Color.Lerp(_green, _red2, 1f - Mathf.Clamp01((_game.elapsedTime - 10f) / 1));
+        BarTime.color = Color.Lerp(_green, _red, 1f - Mathf.Clamp01((_game.elapsedTime - 10f) / 1));
 
         if (_game.elapsedTime <= 10f)
         {
@@ -741,7 +741,7 @@ public class Gfx : MonoBehaviour
     void NoHintGiven()
     {
         UnLockHint();
-        _oneShopHint = true;
+        _oneShotHint = true;
         currentStatus = StatusGame.inGame;
     }
 
@@ -758,7 +758,7 @@ public class Gfx : MonoBehaviour
                     // level.
                     _game.indexLvl.v++;
 
-                    _game.myProgress.val = Mathf.Max(_game.myProgress.val, (int)_game.indexLvl);
+                    _game.myProgress.val = Mathf.Max(_game.myProgress.val, _game.indexLvl);
 
                     _game.NextLvl();
 
@@ -1065,9 +1065,9 @@ public class Gfx : MonoBehaviour
                 LockHint();
                 // Allows one hint per level. The flag is set again only when GoodJobPanel moves to
                 // the next level.
-                if (!_game.ireadSolution && _oneShopHint == true)
+                if (!_game.ireadSolution && _oneShotHint == true)
                 {
-                    _oneShopHint = false;
+                    _oneShotHint = false;
 
                     BeforeHint();
 
@@ -1168,11 +1168,11 @@ public class Gfx : MonoBehaviour
         {
             // Tutorial and normal levels use different offsets for the shown number. For example,
             // indexLvl 8 outside the tutorial shows 3.
-            GoodJobText.text = TextManager.translate["res_Good_job"].Replace("%1$d", ((int)_game.indexLvl - 5).ToString());
+            GoodJobText.text = TextManager.translate["res_Good_job"].Replace("%1$d", (_game.indexLvl - 5).ToString());
         }
         else
         {
-            GoodJobText.text = TextManager.translate["res_tutoComplet"].Replace("%1$d", ((int)_game.indexLvl + 1).ToString());
+            GoodJobText.text = TextManager.translate["res_tutoComplet"].Replace("%1$d", (_game.indexLvl + 1).ToString());
         }
 
         if (_game.indexLvl.v <= 5)
@@ -1181,7 +1181,7 @@ public class Gfx : MonoBehaviour
         }
         else
         {
-            CommonAnalytics.TrackGoodJob((CommonAnalytics.LevelIdentifier)(_game.levelTrack));
+            CommonAnalytics.TrackGoodJob(_game.levelTrack);
         }
 
         // Close the hidden menu if it is open, so it does not cover the result screen.
@@ -1201,7 +1201,7 @@ public class Gfx : MonoBehaviour
         _game.ireadSolution = false;
         _game.NextLvl();
         UnLockHint();
-        _oneShopHint = true;
+        _oneShotHint = true;
     }
 
     IEnumerator GoodJobTimeUpPanel(float waitTime)
@@ -1275,8 +1275,7 @@ public class Gfx : MonoBehaviour
     }
 
     /// <summary>
-    /// Call this after the panel switch. When called from packSelector, the current panel is
-    /// already packSelector, so none of these branches match.
+    /// Call this before the panel switch: it tracks the panel the selector is opened from.
     /// </summary>
     void checkLevelSelector()
     {
