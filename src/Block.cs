@@ -72,17 +72,17 @@ public class Block
         // never runs for them.
         switch (type)
         {
-            case 0:
+            case (int)Gfx.TypeBbl.Void:
                 btn = o.AddComponent<Button>();
                 btn.onClick.AddListener(OnClick);
                 btn.transition = Selectable.Transition.None;
                 break;
-            case 1: // Obs
+            case (int)Gfx.TypeBbl.Obs:
                 break;
-            case 2:
+            case (int)Gfx.TypeBbl.Jump:
                 jumpPlace = true;
                 break;
-            case 3:
+            case (int)Gfx.TypeBbl.Color:
                 btn = o.AddComponent<Button>();
                 btn.transition = Selectable.Transition.None;
                 btn.onClick.AddListener(OnClick);
@@ -108,7 +108,7 @@ public class Block
                 break;
             // Unlike types 0 and 3, the exit button keeps the default color transition. Every exit
             // built adds one to game.AllExit.
-            case 4:
+            case (int)Gfx.TypeBbl.Exit:
                 btn = o.AddComponent<Button>();
                 btn.onClick.AddListener(OnClick);
                 game.AllExit++;
@@ -119,12 +119,9 @@ public class Block
         resetMySprite(pair);
         resetMySize(width, height);
         // Exits add this cell to game.exitList only after their art and size are set.
-        if (type == 4)
+        if (type == (int)Gfx.TypeBbl.Exit)
         {
-            Block devanGame;
-            devanGame = new Block();
-            devanGame = this;
-            game.exitList.Add(devanGame);
+            game.exitList.Add(this);
         }
     }
 
@@ -139,7 +136,7 @@ public class Block
 
         switch (type)
         {
-            case 4:
+            case (int)Gfx.TypeBbl.Exit:
                 SortingEditor.AllExit++;
                 break;
         }
@@ -172,11 +169,11 @@ public class Block
         {
             sprite.sprite = game.GroundColorTwoSprite;
         }
-        if (type == 0) // void
+        if (type == (int)Gfx.TypeBbl.Void)
         {
             bblast.SetActive(false);
         }
-        else if (type == 1 && changeObs) // obs
+        else if (type == (int)Gfx.TypeBbl.Obs && changeObs)
         {
             // A chooseObs outside 0 to 3 leaves the previous wall sprite in place but still shows
             // the obstacle.
@@ -200,11 +197,11 @@ public class Block
 
             bblast.SetActive(true);
         }
-        else if (type == 2) // jump
+        else if (type == (int)Gfx.TypeBbl.Jump)
         {
             ObjImageSprite.sprite = game.JumpSprite;
         }
-        else if (type == 3) // Bbl
+        else if (type == (int)Gfx.TypeBbl.Color)
         {
             // chooseColor above 2 selects the first bubble art set, ColorBB 0 and 1. Otherwise set
             // 2 and 3 is used. Other colors keep their current sprite.
@@ -233,7 +230,7 @@ public class Block
                 }
             }
         }
-        else if (type == 4)
+        else if (type == (int)Gfx.TypeBbl.Exit)
         {
             // A colorless exit uses ExitSprite 0 whatever the chooseColor value. Blue and Red
             // exits depend on chooseColor, like bubbles.
@@ -402,7 +399,7 @@ public class Block
         objImage.transform.parent = bblast.transform;
         ObjImageSprite = objImage.AddComponent<Image>();
 
-        if (type == 3)
+        if (type == (int)Gfx.TypeBbl.Color)
         {
             bbEyesImage = new GameObject("bbEyes");
             bbEyesImage.transform.parent = objImage.transform;
@@ -421,7 +418,7 @@ public class Block
         roadImage.transform.parent = gO.transform;
         roadImageSprite = roadImage.AddComponent<Image>();
         roadImage.SetActive(false);
-        if (type != 3)
+        if (type != (int)Gfx.TypeBbl.Color)
         { roadImage.AddComponent<AnimBubbleBlast>(); }
 
 

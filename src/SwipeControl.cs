@@ -36,7 +36,7 @@ public class SwipeControl : MonoBehaviour
 
         if (x >= 0 && y >= 0 && x <= _game.currentLevel.width - 1 && y <= _game.currentLevel.heigth - 1)
         {
-            if (_game.currentLevel.tab[x, y].type == 3) //_type == jouable
+            if (_game.currentLevel.tab[x, y].type == (int)Gfx.TypeBbl.Color)
             {
                 _game.actuelCaseCliked = _game.currentLevel.tab[x, y].moveB;
                 _game.caseIsCliked = true;
