@@ -83,21 +83,20 @@ public sealed class Engine
                 move.index = i;
                 solution[i] = move;
             }
-            SetRandomTime();
+            SetTime();
         }
 
         /// <summary>
-        /// Despite the name, the limit is fixed: 10000 per block of type 3, so a level with two
-        /// such blocks gets 20000.
+        /// The limit is fixed: 10000 per bubble, so a level with two bubbles gets 20000.
         /// </summary>
-        void SetRandomTime()
+        void SetTime()
         {
             time = 0;
             for (int j = 0; j < heigth; j++)
             {
                 for (int i = 0; i < width; i++)
                 {
-                    if (tab[i, j].type == 3)
+                    if (tab[i, j].type == (int)Gfx.TypeBbl.Color)
                     {
                         time += 10000;
                     }
@@ -175,7 +174,7 @@ public sealed class Engine
         GamePack LoadPack(int pIndex, string pAsset)
         {
             // Resource paths take forward slashes only.
-            string vName = "Levels" + "/" + pAsset;
+            string vName = "Levels/" + pAsset;
             ByteStreamReader vStream = new ByteStreamReader(vName);
             if (!vStream.ok) return null;
             GamePack vPack = new GamePack(vStream);
