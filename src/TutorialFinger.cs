@@ -26,19 +26,19 @@ public class TutorialFinger : MonoBehaviour {
     }
 
     void road(int step) {
-        Move x = game.currentLevel.solution[step];
-        Block c = game.currentLevel.tab[x.x, x.y];
+        Move move = game.currentLevel.solution[step];
+        Block bubble = game.currentLevel.tab[move.x, move.y];
         // Looks at the cell count steps along the move direction; this index goes out of range
         // when the path leaves the board.
-        int type = game.currentLevel.tab[game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].x, game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].y].type;
-        if(type == 2 || type == 3) {
+        int type = game.currentLevel.tab[move.x + (bubble.count * _dx[move.direction]), move.y + (bubble.count * _dy[move.direction])].type;
+        if(type == (int)Gfx.TypeBbl.Jump || type == (int)Gfx.TypeBbl.Color) {
             // A painted cell or a bubble there is passed over: the move ends one cell further.
-            int newX= game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + ((c.count + 1) * _dy[x.direction])].x;
-            int newY = game.currentLevel.tab[x.x + ((c.count + 1) * _dx[x.direction]), x.y + ((c.count + 1) * _dy[x.direction])].y;
+            int newX= game.currentLevel.tab[move.x + ((bubble.count + 1) * _dx[move.direction]), move.y + ((bubble.count + 1) * _dy[move.direction])].x;
+            int newY = game.currentLevel.tab[move.x + ((bubble.count + 1) * _dx[move.direction]), move.y + ((bubble.count + 1) * _dy[move.direction])].y;
             NewPos(newX, newY, game.currentLevel.width, game.currentLevel.heigth);
         } else
-            NewPos(game.currentLevel.tab[x.x + (c.count * _dx[x.direction]), x.y + (c.count * _dy[x.direction])].x,
-                game.currentLevel.tab[x.x + c.count * _dx[x.direction], x.y + c.count * _dy[x.direction]].y,
+            NewPos(game.currentLevel.tab[move.x + (bubble.count * _dx[move.direction]), move.y + (bubble.count * _dy[move.direction])].x,
+                game.currentLevel.tab[move.x + bubble.count * _dx[move.direction], move.y + bubble.count * _dy[move.direction]].y,
                 game.currentLevel.width, game.currentLevel.heigth);
     }
 
@@ -88,8 +88,6 @@ public class TutorialFinger : MonoBehaviour {
         } else if (!game.caseIsCliked || (game.actuelCaseCliked.x != game.currentLevel.solution[game.step].x || game.actuelCaseCliked.y != game.currentLevel.solution[game.step].y)) {
             pos(game.step);
         } else if(game.caseIsCliked &&
-                    game.actuelCaseCliked.x == game.currentLevel.solution[game.step].x &&
-                    game.actuelCaseCliked.y == game.currentLevel.solution[game.step].y &&
                     game.actuelCaseCliked.x == game.currentLevel.solution[game.step].x &&
                     game.actuelCaseCliked.y == game.currentLevel.solution[game.step].y) {
             road(game.step);
