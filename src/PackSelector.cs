@@ -60,7 +60,7 @@ public class PackSelector : MonoBehaviour
         // many as the chosen pack has.
         for (int x = 0; x < _numLevel; x++)
         {
-            GameObject pack = (GameObject)Instantiate(prefabButton);
+            GameObject pack = Instantiate(prefabButton);
             pack.transform.SetParent(parentLevel.transform);
             pack.transform.localPosition = new Vector3(0, 0);
             pack.transform.localRotation = Quaternion.identity;
@@ -75,7 +75,7 @@ public class PackSelector : MonoBehaviour
         // once a pack passes eleven levels.
         if (_numLevel > 7)
         {
-            GameObject space = (GameObject)Instantiate(prefabButton2);
+            GameObject space = Instantiate(prefabButton2);
             space.transform.SetParent(parentLevel.transform);
             space.transform.localPosition = new Vector3(0, 0);
             space.transform.localRotation = Quaternion.identity;
@@ -87,11 +87,11 @@ public class PackSelector : MonoBehaviour
 
     private void LoadPack()
     {
-        int SaveLvlAllPack = 0;
+        int lvlSoFar = 0;
         for (int num = 0; num < _numPack; num++)
         {
             int i = num;
-            GameObject pack = (GameObject)Instantiate(prefabButton);
+            GameObject pack = Instantiate(prefabButton);
             pack.transform.SetParent(parentPack.transform);
             pack.transform.localPosition = new Vector3(0, 0);
             pack.transform.localRotation = Quaternion.identity;
@@ -108,15 +108,15 @@ public class PackSelector : MonoBehaviour
             Image ImgBg = pack.GetComponent<Image>();
             // Running totals give the global level range of this pack: for packs of 10 and 20,
             // pack 1 covers 10 up to 30.
-            SaveLvlAllPack += Engine.content.packs[num].Count;
-            int lvlAllPack = SaveLvlAllPack;
-            int SaveLvlAllPack2 = SaveLvlAllPack - Engine.content.packs[num].Count;
-            SetPack(num, _game.myProgress.val, pack, Img, ImgBg, lvlAllPack, SaveLvlAllPack2);
+            lvlSoFar += Engine.content.packs[num].Count;
+            int lvlPackEnd = lvlSoFar;
+            int lvlPackStart = lvlSoFar - Engine.content.packs[num].Count;
+            SetPack(num, _game.myProgress.val, pack, Img, ImgBg, lvlPackEnd, lvlPackStart);
             // Copies of the loop values are captured so each listener redraws its own pack when
             // progress changes.
             _game.myProgress.onchange += (int progress) =>
             {
-                SetPack(i, progress, pack, Img, ImgBg, lvlAllPack, SaveLvlAllPack2);
+                SetPack(i, progress, pack, Img, ImgBg, lvlPackEnd, lvlPackStart);
             };
 
             button.onClick.AddListener(() => OnClickPack(pack));
@@ -134,73 +134,73 @@ public class PackSelector : MonoBehaviour
             return;
         }
         _ui.myCurrentPanel = Gfx.UiPanel.levelSelector;
-        var go = gO.GetComponent<ButtonForSelector>();
+        var packButton = gO.GetComponent<ButtonForSelector>();
         disableAllButtonInLevelPanel();
         // Progress counts solved levels across all packs, so each level's global index is compared
         // with it.
-        for (int x = 0; x < Engine.content.packs[go.idPack - 1].Count; x++)
+        for (int x = 0; x < Engine.content.packs[packButton.idPack - 1].Count; x++)
         {
-            var go2 = _levelTab[x].GetComponent<ButtonForSelector>();
-            Image[] Img = (go2).GetComponentsInChildren<Image>();
+            var levelButton = _levelTab[x].GetComponent<ButtonForSelector>();
+            Image[] Img = levelButton.GetComponentsInChildren<Image>();
             Image ImgBg = _levelTab[x].GetComponent<Image>();
-            go2.idPack = go.idPack;
-            go2.idLevel = x;
+            levelButton.idPack = packButton.idPack;
+            levelButton.idLevel = x;
             // For the first pack the global index is just the position, since no levels come
             // before it.
-            if (go2.idPack > 1)
+            if (levelButton.idPack > 1)
             {
-                go2.myIndexLevel = MyLvlSelect(go2);
+                levelButton.myIndexLevel = MyLvlSelect(levelButton);
             }
             else
             {
-                go2.myIndexLevel = go2.idLevel;
+                levelButton.myIndexLevel = levelButton.idLevel;
 
             }
 
-            if (go2.myIndexLevel < _game.myProgress.val)
+            if (levelButton.myIndexLevel < _game.myProgress.val)
             {
                 Img[1].sprite = valid;
                 ImgBg.sprite = BackGvalid;
-                go2.GetComponent<ButtonForSelector>().myTypeOfButton = Gfx.UiButton.ButtonValid;
+                levelButton.myTypeOfButton = Gfx.UiButton.ButtonValid;
             }
-            else if (go2.myIndexLevel == _game.myProgress.val)
+            else if (levelButton.myIndexLevel == _game.myProgress.val)
             {
                 Img[1].sprite = inProgress;
                 ImgBg.sprite = BackGvalid;
-                go2.GetComponent<ButtonForSelector>().myTypeOfButton = Gfx.UiButton.ButtonInProgress;
+                levelButton.myTypeOfButton = Gfx.UiButton.ButtonInProgress;
             }
             else
             {
                 Img[1].sprite = locked;
                 ImgBg.sprite = BackGlocked;
-                go2.GetComponent<ButtonForSelector>().myTypeOfButton = Gfx.UiButton.ButtonLocked;
+                levelButton.myTypeOfButton = Gfx.UiButton.ButtonLocked;
             }
             // Numbers shown: the first pack as tutorials from 1, the second from 1, then 100 per
             // pack, so level 1 of pack 4 shows as 201.
-            if (go2.idPack == 2)
+            if (levelButton.idPack == 2)
             {
-				go2.GetComponentInChildren<Text>().text = levelTemplate.str.Replace("%1$d", (x + 1).ToString());
+				levelButton.GetComponentInChildren<Text>().text = levelTemplate.str.Replace("%1$d", (x + 1).ToString());
             }
-            else if (go2.idPack >= 3)
+            else if (levelButton.idPack >= 3)
             {
-				go2.GetComponentInChildren<Text>().text = levelTemplate.str.Replace("%1$d", (x + 1 + (100 * (go2.idPack - 2))).ToString());
+				levelButton.GetComponentInChildren<Text>().text = levelTemplate.str.Replace("%1$d", (x + 1 + (100 * (levelButton.idPack - 2))).ToString());
             }
             else
             {
-				go2.GetComponentInChildren<Text>().text = tutoTemplate.str.Replace("%1$d", (x + 1).ToString());
+				levelButton.GetComponentInChildren<Text>().text = tutoTemplate.str.Replace("%1$d", (x + 1).ToString());
             }
-            go2.gameObject.SetActive(true);
+            levelButton.gameObject.SetActive(true);
             if (x > 10)
                 _levelTab[_levelTab.Count - 1].SetActive(true);
         }
-        if(go.idPack == _packInProgress) {
+        if(packButton.idPack == _packInProgress) {
             // Only the pack holding the current level scrolls to it; other packs open at the top.
             SrollLevel.target = _game.myProgress.val;
         } else {
             SrollLevel.target = 0;
         }
-        SrollLevel.numberOfpackBefore = go.idPack - 1;
-        SrollLevel.numberOfElement = Engine.content.packs[go.idPack - 1].Count;
+        SrollLevel.numberOfpackBefore = packButton.idPack - 1;
+        SrollLevel.numberOfElement = Engine.content.packs[packButton.idPack - 1].Count;
         SrollLevel.PositionForLvl();
     }
 
@@ -212,30 +212,27 @@ public class PackSelector : MonoBehaviour
             _ui.SelectTypeButton(Gfx.UiButton.ButtonLocked, -1);
             return;
         }
-        var go = gO.GetComponent<ButtonForSelector>();
-        _ui.SelectTypeButton(Gfx.UiButton.levelSelector, go.myIndexLevel);
+        var levelButton = gO.GetComponent<ButtonForSelector>();
+        _ui.SelectTypeButton(Gfx.UiButton.levelSelector, levelButton.myIndexLevel);
     }
 
     /// <summary>
     /// A pack is solved when progress reaches its end, in progress when progress is inside its
     /// range, and locked before its start.
     /// </summary>
-    private void SetPack(int i, int progression, GameObject gO, Image[] Img, Image ImgBg, int lvlAllPack, int SaveLvlAllPack)
+    private void SetPack(int i, int progression, GameObject gO, Image[] Img, Image ImgBg, int lvlPackEnd, int lvlPackStart)
     {
-        int achievementPackId = 1;
-        // SaveLvlAllPack here is the index of the pack's first level, lvlAllPack one past its
-        // last.
-        if (_game.myProgress.val >= SaveLvlAllPack && progression >= lvlAllPack)
+        // lvlPackStart is the index of the pack's first level, lvlPackEnd one past its last.
+        if (_game.myProgress.val >= lvlPackStart && progression >= lvlPackEnd)
         {
-            achievementPackId *= i + 1;
             // Each solved pack overwrites this with its 1-based number, so the value ends at the
             // last solved pack in call order.
-            _game.achievementFinishedPpack.val = achievementPackId;
+            _game.achievementFinishedPpack.val = i + 1;
             Img[1].sprite = valid;
             ImgBg.sprite = BackGvalid;
             gO.GetComponent<ButtonForSelector>().myTypeOfButton = Gfx.UiButton.ButtonValid;
         }
-        else if (progression < lvlAllPack && _game.myProgress.val >= SaveLvlAllPack)
+        else if (progression < lvlPackEnd && _game.myProgress.val >= lvlPackStart)
         {
             Img[1].sprite = inProgress;
             ImgBg.sprite = BackGvalid;
