@@ -8,7 +8,7 @@ public class scrollPointer : MonoBehaviour {
     public float target,numberOfpackBefore,numberOfElement;
     ScrollRect _myscroll;
 	
-    public IEnumerator foobar()
+    public IEnumerator PositionPackNextFrame()
     {
         // Yielding a non-null value waits one frame, giving the layout time to build before
         // scrolling.
@@ -16,7 +16,7 @@ public class scrollPointer : MonoBehaviour {
         PositionPackNow();
 
     }
-    public IEnumerator foobar2()
+    public IEnumerator PositionLevelNextFrame()
     {
         yield return 2;
         PositionLevelNow();
@@ -26,12 +26,12 @@ public class scrollPointer : MonoBehaviour {
     {
         
         // Runs on the scaler's object, so the coroutine needs that object active.
-        ScalerRef.StartCoroutine(foobar());  
+        ScalerRef.StartCoroutine(PositionPackNextFrame());  
     }
     public void PositionForLvl()
     {
 
-        ScalerRef.StartCoroutine(foobar2());
+        ScalerRef.StartCoroutine(PositionLevelNextFrame());
     }
 
 
