@@ -10,10 +10,10 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
 {
     public List<Image> _blockAnim = new List<Image>();
     /// <summary>
-    /// _blockAnim, _boolAnim and _fullAnim are parallel lists: every removal must hit all three at
+    /// _blockAnim, _dirAnim and _fullAnim are parallel lists: every removal must hit all three at
     /// the same index or later entries pair with the wrong direction.
     /// </summary>
-    public List<bool> _boolAnim = new List<bool>();
+    public List<bool> _dirAnim = new List<bool>();
 
     //True = Full
     //False = Empty
@@ -25,13 +25,13 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
     public System.Action SoundJump = delegate { };
     
     /// <summary>
-    /// True in _boolAnim shrinks both anchors to the centre (0.5, 0.5); false grows them back to
+    /// True in _dirAnim shrinks both anchors to the centre (0.5, 0.5); false grows them back to
     /// the full rect (0,0)-(1,1).
     /// </summary>
     private Vector2 dirMin(int i)
     {
 
-        if (_boolAnim[i])
+        if (_dirAnim[i])
         {
             return Vector2.one / 2; //DOWN
         }
@@ -43,7 +43,7 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
 
     private Vector2 dirMax(int i)
     {
-        if (_boolAnim[i])
+        if (_dirAnim[i])
         {
             return Vector2.one / 2;
         }
@@ -55,7 +55,7 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
 
     float speed(int i)
     {
-        if (_boolAnim[i])
+        if (_dirAnim[i])
             return 4;
         else
             return 4;
@@ -71,7 +71,7 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
         if (index != -1)
         {
             _blockAnim.RemoveAt(index);
-            _boolAnim.RemoveAt(index);
+            _dirAnim.RemoveAt(index);
             _fullAnim.RemoveAt(index);
         }
     }
@@ -104,7 +104,7 @@ public class animPopDepopBubbleBlasst : MonoBehaviour
         Gfx.Instance.magmaUI.animateFor(Mathf.FloorToInt((img.Count - 1) / 4));
         
         _blockAnim = img;
-        _boolAnim = dir;
+        _dirAnim = dir;
         _fullAnim = fAnim;  
     }
 private void avanceBlockAnim(Vector2 dirMin, Vector2 dirMax, Image blockAnim_, float speed)
@@ -155,7 +155,7 @@ private void avanceBlockAnim(Vector2 dirMin, Vector2 dirMax, Image blockAnim_, f
                     // plays once per full block.
                     SoundFullBlock();
                     _blockAnim.RemoveAt(0);
-                    _boolAnim.RemoveAt(0);
+                    _dirAnim.RemoveAt(0);
                     _fullAnim.RemoveAt(0);
                 }
                 
@@ -169,7 +169,7 @@ private void avanceBlockAnim(Vector2 dirMin, Vector2 dirMax, Image blockAnim_, f
                 
                 _fullAnim.RemoveAt(0);
                 _blockAnim.RemoveAt(0);
-                _boolAnim.RemoveAt(0);
+                _dirAnim.RemoveAt(0);
 
                 
             }
