@@ -25,7 +25,7 @@ public class SortingEditor : MonoBehaviour {
     List<Level> _BigLvlHard = new List<Level>();
     List<Level> _smallLvlEasy = new List<Level>();
     List<Level> _BigLvlEasy = new List<Level>();
-    List<Level> _fistLvl = new List<Level>();
+    List<Level> _firstLvl = new List<Level>();
     /// <summary>
     /// Order matters: tab (scores) is filled by DiffLevel in _tabLevel order, and every later
     /// lookup uses Level.index into tab, so DiffLevel must run before any tri, lvlMini or Pick.
@@ -90,14 +90,13 @@ public class SortingEditor : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns a new list; the parameter shadows the field, so the field changes only through the
-    /// caller's assignment.
+    /// Returns a new list; the field changes only through the caller's assignment.
     /// </summary>
-    List<Level> lvlMini(List<Level> _tabLevel, float diff, int sizeSolu) {
+    List<Level> lvlMini(List<Level> levels, float diff, int sizeSolu) {
         List<Level> _tabLevelMini = new List<Level>();
-        for(int i=0; i<_tabLevel.Count; i++) {
-            if (tab[_tabLevel[i].index] > diff && _tabLevel[i].solution.Length >= sizeSolu) {
-                _tabLevelMini.Add(_tabLevel[i]);
+        for(int i=0; i<levels.Count; i++) {
+            if (tab[levels[i].index] > diff && levels[i].solution.Length >= sizeSolu) {
+                _tabLevelMini.Add(levels[i]);
                 
             }
         }
@@ -225,8 +224,8 @@ public class SortingEditor : MonoBehaviour {
 
         // The opening levels are reversed before appending, so the final Reverse restores their
         // chosen order and puts them first.
-        _fistLvl.Reverse();
-        foreach(Level g in _fistLvl) {
+        _firstLvl.Reverse();
+        foreach(Level g in _firstLvl) {
             _finalList.Add(g);
         }
         _finalList.Reverse();
@@ -245,7 +244,7 @@ public class SortingEditor : MonoBehaviour {
         for(int i=0; indexxx<sizeSolu.Length; i++) {
             Debug.Log("_tabLevel[i].solution.Length : " + _tabLevel[i].solution.Length + "  -    sizeSolu[indexxx] " + sizeSolu[indexxx]);
             if(_tabLevel[i].solution.Length == sizeSolu[indexxx]) {
-                _fistLvl.Add(_tabLevel[i]);
+                _firstLvl.Add(_tabLevel[i]);
                 _tabLevel.RemoveAt(i);
                 indexxx++;
             }
@@ -270,7 +269,7 @@ public class SortingEditor : MonoBehaviour {
             _tabList = new List<Level>[2] {_BigLvlHard, _smallLvlHard};
         }
 
-        myLevel = t(_tabList[index % _tabList.Length], nbrLvl, ieme);
+        myLevel = pickInSlice(_tabList[index % _tabList.Length], nbrLvl, ieme);
 
         return myLevel;
     }
@@ -280,7 +279,7 @@ public class SortingEditor : MonoBehaviour {
     /// 495, nbrLvl 990 gives range 100 to 100 (integer division, exclusive max), which Unity
     /// returns as 100. Returns null on an empty list.
     /// </summary>
-    Level t(List<Level> list, int nbrLvl, int ieme) {
+    Level pickInSlice(List<Level> list, int nbrLvl, int ieme) {
         if (list.Count > 0) {
             int randomIndex = UnityEngine.Random.Range(list.Count * ieme / nbrLvl, (list.Count * (ieme+1)) / nbrLvl);
             Level myLevel = list[randomIndex];
@@ -293,22 +292,21 @@ public class SortingEditor : MonoBehaviour {
     /// <summary>
     /// Returns 1 when the level has two or more type 4 cells, otherwise 0.
     /// </summary>
-    int numberOfExit(Level _tabLevel) {
-        int paintedExit = 0;
-        int oneExit = 0;
-        for(int y=0; y<_tabLevel.heigth; y++) {
-            for(int x=0; x<_tabLevel.width; x++) {
-                if(_tabLevel.tab[x,y].type == 4) {
-                    paintedExit++;
+    int numberOfExit(Level level) {
+        int exitCount = 0;
+        int multiExit = 0;
+        for(int y=0; y<level.heigth; y++) {
+            for(int x=0; x<level.width; x++) {
+                if(level.tab[x,y].type == (int)Gfx.TypeBbl.Exit) {
+                    exitCount++;
                 } 
             }
         }
-        if (paintedExit>=2) {
-            oneExit++;
+        if (exitCount>=2) {
+            multiExit++;
         }
-        paintedExit = 0;
         
-        return oneExit;
+        return multiExit;
     }
 
     /// <summary>
@@ -328,13 +326,13 @@ public class SortingEditor : MonoBehaviour {
             
             for (int y = 0; y < _currentLevel.heigth; ++y) {
                 for (int x = 0; x < _currentLevel.width; ++x) {
-                    if (_currentLevel.tab[x,y].type == 3) {
+                    if (_currentLevel.tab[x,y].type == (int)Gfx.TypeBbl.Color) {
                         playable += _currentLevel.tab[x,y].count;//premier facteur    
                     }
-                    if (_currentLevel.tab[x,y].type == 1) {
+                    if (_currentLevel.tab[x,y].type == (int)Gfx.TypeBbl.Obs) {
                         wall++;
                     }
-                    if (_currentLevel.tab[x,y].type == 4) {
+                    if (_currentLevel.tab[x,y].type == (int)Gfx.TypeBbl.Exit) {
                         exitnbr++;
                     }
                 }
@@ -373,30 +371,29 @@ public class SortingEditor : MonoBehaviour {
 
     /// <summary>
     /// Target score rises from min toward min + interval along 1 - e^(-i/100), plus a sine of
-    /// period 60 picks with amplitude 6. Needs _tabLevel sorted ascending and at least n levels,
+    /// period 60 picks with amplitude 6. Needs levels sorted ascending and at least n of them,
     /// since each pick removes one.
     /// </summary>
-    List<Level> Pick(int n, List<Level> _tabLevel) {
+    List<Level> Pick(int n, List<Level> levels) {
         List<Level> _PickTabLevel = new List<Level>();
-        float min = tab[_tabLevel[0].index];
-        float max = tab[_tabLevel[_tabLevel.Count - 1].index];
+        float min = tab[levels[0].index];
+        float max = tab[levels[levels.Count - 1].index];
         float amp = 12;
         float interval = ((max - min) * 3 / 5) - amp;
         Debug.Log("min = " + min + " max=" + max);
         for (int i = 0; i < n; ++i) {
             float score = min + interval * (1 - Mathf.Exp(-i / 100.0f)) + Mathf.Sin(i * Mathf.PI / 30) * amp / 2;
-            _PickTabLevel.Add(Find(_tabLevel, score, _tabLevel));
+            _PickTabLevel.Add(Find(levels, score, levels));
         }
         return _PickTabLevel;
     }
 
     /// <summary>
-    /// li and _tabLevel are the same list here, so the index found in one is removed from the
-    /// other.
+    /// li and levels are the same list here, so the index found in one is removed from the other.
     /// </summary>
-    Level Find(List<Level> li, float score, List<Level> _tabLevel) {
-        int found = Find(li, score, 0, li.Count - 1, _tabLevel);
-        Level result = _tabLevel[found];
+    Level Find(List<Level> li, float score, List<Level> levels) {
+        int found = Find(li, score, 0, li.Count - 1, levels);
+        Level result = levels[found];
         li.RemoveAt(found);
         return result;
     }
@@ -405,23 +402,23 @@ public class SortingEditor : MonoBehaviour {
     /// Binary search for the closest score in the sorted range [a, b]; the last two candidates are
     /// compared by squared distance.
     /// </summary>
-    int Find(List<Level> li, float score, int a, int b, List<Level> _tabLevel) {
+    int Find(List<Level> li, float score, int a, int b, List<Level> levels) {
         if (b == a)
             return a;
 
         if (b == (a + 1)) {
-            float aa = tab[_tabLevel[a].index] - score;
-            float bb = tab[_tabLevel[b].index] - score;
+            float aa = tab[levels[a].index] - score;
+            float bb = tab[levels[b].index] - score;
             return aa * aa < bb * bb ? a : b;
         }
 
         int m = (a + b) / 2;
-        float mScore = tab[_tabLevel[m].index];
+        float mScore = tab[levels[m].index];
         if (mScore == score)
             return m;
         if (mScore < score)
-            return Find(li, score, m, b, _tabLevel);
-        return Find(li, score, a, m, _tabLevel);
+            return Find(li, score, m, b, levels);
+        return Find(li, score, a, m, levels);
     }
 
     /// <summary>
@@ -536,23 +533,23 @@ public class SortingEditor : MonoBehaviour {
             Block myCase;
             int i = 0;
             int f= 0;
-            a.type = 3; //Jouable = 3;
+            a.type = (int)Gfx.TypeBbl.Color;
             a.lastClicked = null;
             int k = 1;
             while (i < (a.count + (f)))  {
                 if (in_board((m.x) + k * _dx[m.direction], (m.y) + k * _dy[m.direction], _currentLevel)) {
                     myCase = _currentLevel.tab[(m.x) + k * _dx[m.direction], (m.y) + k * _dy[m.direction]];
-                    if (myCase.type == 2/*Paint*/ && myCase.multiPaint == 0) {
-                        myCase.type = 0;// Vide;
+                    if (myCase.type == (int)Gfx.TypeBbl.Jump && myCase.multiPaint == 0) {
+                        myCase.type = (int)Gfx.TypeBbl.Void;
                         i++;
                     }
-                    else if (myCase.type == 2 && myCase.multiPaint > 0) {
+                    else if (myCase.type == (int)Gfx.TypeBbl.Jump && myCase.multiPaint > 0) {
                         myCase.multiPaint--;
                     }
-                    else if (myCase.type == 3) {
+                    else if (myCase.type == (int)Gfx.TypeBbl.Color) {
                         f++;
                     }
-                    else if (myCase.type == 4) {
+                    else if (myCase.type == (int)Gfx.TypeBbl.Exit) {
                         if (((myCase.color == 0) || (myCase.color == a.color + 1)) && myCase.type4Color && myCase.multiPaint==0) {
                             AllExit++;
                             i++;
@@ -561,7 +558,7 @@ public class SortingEditor : MonoBehaviour {
                         else
                             myCase.multiPaint--;
                     }
-                    else if(myCase.type==1/*Wall*/ || myCase.type==0/*Vide*/) {
+                    else if(myCase.type==(int)Gfx.TypeBbl.Obs || myCase.type==(int)Gfx.TypeBbl.Void) {
                         k++;
                         break;
                     }
@@ -614,8 +611,6 @@ public class SortingEditor : MonoBehaviour {
             if (in_board((m.x) + k* _dx[m.direction], (m.y) + k* _dy[m.direction], _currentLevel))
             {
                 myCase = _currentLevel.tab[(m.x) + k * _dx[m.direction], (m.y) + k * _dy[m.direction]];
-                // Order of arguments: the visited cell comes first and the moving block second,
-                // matching TypeReaction's (myBlock, myCase) parameters.
                 g = TypeReaction(myCase, a, g, _currentLevel, _tabLevelNoSureSave, mendNode);
             }
             else
@@ -635,26 +630,26 @@ public class SortingEditor : MonoBehaviour {
     /// A wall sets painted past count to stop the move. An exit matches when its color is 0 or
     /// equals the mover color + 1.
     /// </summary>
-    int TypeReaction(Block myBlock, Block myCase, int painted, Level _currentLevel, List<Level> _tabLevelNoSureSave, bool mendNode)
+    int TypeReaction(Block myCase, Block a, int painted, Level _currentLevel, List<Level> _tabLevelNoSureSave, bool mendNode)
     {
-        switch (myBlock.type)
+        switch (myCase.type)
         {
-            case 0:
+            case (int)Gfx.TypeBbl.Void:
                 painted++;
-                myBlock.type = 2; //Type = Paint ;
+                myCase.type = (int)Gfx.TypeBbl.Jump;
                 break;
-            case 1:
-                painted = myCase.count + 1;  //Wall
+            case (int)Gfx.TypeBbl.Obs:
+                painted = a.count + 1;
                 break;
-            case 2:
-                myBlock.multiPaint++; //Paint
+            case (int)Gfx.TypeBbl.Jump:
+                myCase.multiPaint++;
                 if(mendNode)
                     noeud++;
                 break;
-            case 4:
-                if ((myBlock.color == 0 || myBlock.color == myCase.color + 1) && !myBlock.type4Color) // color == color
+            case (int)Gfx.TypeBbl.Exit:
+                if ((myCase.color == 0 || myCase.color == a.color + 1) && !myCase.type4Color) // color == color
                 {
-                    myBlock.type4Color = true;
+                    myCase.type4Color = true;
                     painted++;
                     AllExit--;
                     // AllExit starts at 0 and only decreases here, so the first satisfied exit
@@ -664,7 +659,7 @@ public class SortingEditor : MonoBehaviour {
                         GoodLevel(_currentLevel , _tabLevelNoSureSave);
                 }
                 else
-                    myBlock.multiPaint++;
+                    myCase.multiPaint++;
                 break;
         }
         return painted;
