@@ -44,7 +44,7 @@ public class nightScript : MonoBehaviour {
     /// </summary>
     public void stateOfTheDay()
     {
-        if((int)_game.indexLvl % 5 == 0)
+        if(_game.indexLvl % 5 == 0)
         {
             _night = true;
         }
@@ -52,7 +52,7 @@ public class nightScript : MonoBehaviour {
         {
             _night = false;
         }
-        if ((int)_game.indexLvl % 7 == 0)
+        if (_game.indexLvl % 7 == 0)
         {
             // Random.Range with ints excludes the upper bound, so the level is 0 or 1.
             Rain(true, UnityEngine.Random.Range(0, 2));
